@@ -33,6 +33,7 @@ namespace MiteNex
 
         public static void Log(string msg)
         {
+            Console.WriteLine(msg);
         }
     }
 }

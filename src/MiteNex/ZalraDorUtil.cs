@@ -112,7 +112,8 @@ namespace MiteNex
 
         public static void OpenWebBrowser(String url)
         {
-            ProcessStartInfo info = new ProcessStartInfo(url);
+            ProcessStartInfo info = new ProcessStartInfo("xdg-open", url);
+            info.UseShellExecute = false;
             Process.Start(info);
         }
 
