@@ -226,7 +226,12 @@ namespace MiteNex
                             else
                             {
                                 // With no process to stop, Stopping or exit moves straight to
-                                // NotRunning, which lets the window quit.
+                                // NotRunning, which lets the window quit; on exit from NotRunning
+                                // the state does not change, so the window is told here.
+                                if (State == ZalraDorControllerState.NotRunning)
+                                {
+                                    FireStateChanged();
+                                }
                                 ChangeState(ZalraDorControllerState.NotRunning);
                             }
                         }
