@@ -28,9 +28,9 @@ public partial class MainWindow: Gtk.Window
 	
 	private void InitController()
 	{
-		// OnStateChanged is raised on a new thread per change, so this handler runs off the Gtk
-		// main thread.
-		ZalraDorController.Instance.OnStateChanged += new StateChangedDlg(OnControllerStateChanged);
+		// OnStateChanged is raised on a new thread per change, so the handler is handed on to the
+		// Gtk main thread.
+		ZalraDorController.Instance.OnStateChanged += delegate { Gtk.Application.Invoke(delegate { OnControllerStateChanged(); }); };
 		// Called once by hand so the label shows the current state before the first change
 		// arrives.
 		OnControllerStateChanged();

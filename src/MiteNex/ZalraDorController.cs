@@ -342,7 +342,11 @@ namespace MiteNex
                     return;
                 }
 
-                ChangeState(ZalraDorControllerState.NotRunning, null, true);
+                // A cancelled start is set to NotRunning by StopClient once the process has stopped.
+                if (!IsCancel)
+                {
+                    ChangeState(ZalraDorControllerState.NotRunning, null, true);
+                }
             }
             
             private bool IsCancel

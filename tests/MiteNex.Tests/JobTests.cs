@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -24,6 +25,9 @@ namespace MiteNex.Tests
             Gtk.Label label = Field<Gtk.Label>(window, "labelInfo");
             Gtk.Button start = Field<Gtk.Button>(window, "buttonStart");
             Gtk.Button exit = Field<Gtk.Button>(window, "buttonExit");
+            Thread gtkThread = Thread.CurrentThread;
+            bool labelSetOffGtkThread = false;
+            label.AddNotification("label", delegate { labelSetOffGtkThread |= Thread.CurrentThread != gtkThread; });
 
             Assert.Equal("ZalraDor", window.Title);
             Assert.Equal(400, window.WidthRequest);
@@ -32,7 +36,7 @@ namespace MiteNex.Tests
             Assert.Equal("Exit ZalraDor", ButtonText(exit));
             WaitFor(() => Controller.State == ZalraDorControllerState.Running);
             int port = Controller.Port;
-            WaitFor(() => label.Text == "ZalraDor started: http://localhost:" + port + "/" && BrowserOpened(port) == 1);
+            WaitInMainLoop(() => label.Text == "ZalraDor started: http://localhost:" + port + "/" && BrowserOpened(port) == 1);
 
             // Start while running opens the browser again and starts no second client.
             start.Click();
@@ -41,7 +45,7 @@ namespace MiteNex.Tests
 
             // Once the client has ended, Start starts it again.
             ZalraDorUtil.StopZalraDorClient(ZalraDorUtil.GetWebserverInfo());
-            WaitFor(() => label.Text == "ZalraDor not started.");
+            WaitInMainLoop(() => label.Text == "ZalraDor not started.");
             start.Click();
             WaitFor(() => Controller.State == ZalraDorControllerState.Running && Controller.Port != port);
 
@@ -54,6 +58,20 @@ namespace MiteNex.Tests
             Assert.Equal("Exiting ZalraDor", label.Text);
             Assert.False(window.Visible);
             Assert.False(ZalraDorUtil.IsZalraDorRunning(info));
+            Assert.False(labelSetOffGtkThread);
+        }
+
+        // The window changes its widgets in the Gtk main loop, which runs here between the checks.
+        private static void WaitInMainLoop(Func<bool> condition)
+        {
+            WaitFor(() =>
+            {
+                while (Gtk.Application.EventsPending())
+                {
+                    Gtk.Application.RunIteration();
+                }
+                return condition();
+            });
         }
 
         [Theory]
@@ -119,6 +137,44 @@ namespace MiteNex.Tests
             };
             Controller.Exit();
             Assert.True(notRunning.WaitOne(5000));
+        }
+
+        [Fact]
+        public void StopWhileStartingEndsTheClientBeforeNotRunning()
+        {
+            Run(StopWhileStarting);
+        }
+
+        private static void StopWhileStarting()
+        {
+            int before = ClientsRunning();
+            Controller.StartClient(false);
+            WaitFor(() => ClientsRunning() == before + 1);
+            Assert.Equal(ZalraDorControllerState.Starting, Controller.State);
+            Controller.StopClient();
+            WaitFor(() => Controller.State == ZalraDorControllerState.NotRunning);
+            int left = ClientsRunning();
+            Controller.StartClient(false);
+            WaitFor(() => Controller.State == ZalraDorControllerState.Running);
+            int running = ClientsRunning();
+            Exit();
+            Assert.Equal(before, left);
+            Assert.Equal(before + 1, running);
+        }
+
+        private static int ClientsRunning()
+        {
+            return Directory.GetDirectories("/proc").Count(dir =>
+            {
+                try
+                {
+                    return File.ReadAllText(dir + "/cmdline").Contains("ZalraDor.exe");
+                }
+                catch (IOException)
+                {
+                    return false;
+                }
+            });
         }
 
         [Fact]
