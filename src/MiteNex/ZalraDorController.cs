@@ -113,20 +113,18 @@ namespace MiteNex
         {
             lock (this)
             {
-                // Reads Instance rather than this; they are the same object because the
-                // constructor is private.
-                switch (Instance.State)
+                switch (State)
                 {
                     case ZalraDorControllerState.NotRunning:
                         return Translation.Get(TKey.StateNotRunning);
                     case ZalraDorControllerState.Starting:
                         return Translation.Get(TKey.StateStarting);
                     case ZalraDorControllerState.Running:
-                        return String.Format(Translation.Get(TKey.StateRunning), Instance.Port);
+                        return String.Format(Translation.Get(TKey.StateRunning), Port);
                     case ZalraDorControllerState.Stopping:
                         return Translation.Get(TKey.StateStopping);
                     case ZalraDorControllerState.Error:
-                        String msg = Instance.ErrorMessage;
+                        String msg = ErrorMessage;
                         if (msg != null && msg.Length > 0)
                         {
                             return String.Format(Translation.Get(TKey.StateErrorInfo), msg);
